@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A fresh profile defaults to mobile, the zero value.
+/// </summary>
+public enum EPlayerType
+{
+	mobile = 0,
+	facebook,
+}

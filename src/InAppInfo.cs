@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class InAppInfo 
+{
+	public string name;
+	public int count;
+	public int count_total;
+	public float cost;
+
+	public InAppInfo(JSON json)
+	{
+		name = json.ToString("packet");
+		count = json.ToInt("coins");
+		// float.Parse uses the device culture, so a "4.99" price string depends on the decimal
+		// separator in that culture.
+		cost = float.Parse(json.ToString("price"));
+		count_total = json.ToInt("coins_total");
+	}
+
+	public void FillPrice(Transform trans)
+	{
+		UILabel[] labels = trans.gameObject.GetComponentsInChildren<UILabel>();
+		// Every label other than LabelCoins gets the price: 4.99 shows "$4.99", 5 shows "$5".
+		foreach (UILabel l in labels)
+		{
+			if (l.name == "LabelCoins") 
+				l.text = string.Format("{0:N0}", count_total);
+			else
+				l.text = string.Format("{0:$0.##}", cost);
+		}
+	}
+}

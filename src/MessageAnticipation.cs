@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker message with no data of its own.
+/// </summary>
+public class MessageAnticipation : EventMessage{
+}
