@@ -78,7 +78,7 @@ public class EventAggregator : MonoBehaviour {
 	/// </summary>
 	/// <param name="eventType">Тип события</param>
 	/// <param name="message">Сообщение с инфомацией о событии</param>
-	public static void CallEvent(ESlotEvent eventType, EventMessage message)
+	public static void CallEvent(ESlotEvent eventType, EventMessage message = null)
 	{
 		if(current == null) return;
 		// Listeners run at once and in order on the caller's thread.

@@ -14,7 +14,8 @@ public class MessageGameAvailable : EventMessage{
 		playingTime = 0.2f;
 		JSON opt = json.ToJSON("options");
 		game_id = opt.ToInt("game_id");
-		// gameInfo is still null at this point, so no logo is loaded here.
+		// From the games list of player/init; a game not in the list leaves gameInfo and the logo null.
+		gameInfo = Player.GetGame(game_id);
 		if(gameInfo != null)
 			gameLogo = ResourcesTools.LoadGameIcon(gameInfo);
 	}

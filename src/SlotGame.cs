@@ -602,8 +602,8 @@ public class SlotGame : MonoBehaviour
 
     int stop_reels_counter;
     /// <summary>
-    /// Runs once per reel; the queue is filled only when every reel reports Stop, regardless of the
-    /// counter.
+    /// Runs once per reel; the queue is filled only when every reel is back in EReelMode.none,
+    /// regardless of the counter.
     /// </summary>
     void OnReelStop(EventMessage mes)
     {
@@ -614,7 +614,7 @@ public class SlotGame : MonoBehaviour
 
         for(int i = 0; i < reels.Length; i++)
         {
-            if(reels[i].reelMode != UIReel.ReelMode.Stop)
+            if(reels[i].reelMode != EReelMode.none)
             {
                 all_stops = false;
             }

@@ -37,7 +37,7 @@ public class UIFlareController : MonoBehaviour
 	{
 		while (gameObject != null)
 		{
-			if (currentState == EWheelFlareState.start)
+			if (currentState == EWheelFlareState.idle)
 			{
 				SetStartMode();
 				yield return new WaitForSeconds(0.05f);

@@ -42,6 +42,12 @@ public class UILobbyGameItem : MonoBehaviour
 		EventAggregator.AddListener (ESlotEvent.SlotEventPlayerReinited, ReinitItem);
 	}
 
+	private void Start()
+	{
+		// The tile's game comes from the games list of player/init; a game not in it removes the tile.
+		Init(Player.GetGame(game_id));
+	}
+
 	private void OnDestroy()
 	{
 		EventAggregator.RemoveListener (ESlotEvent.SlotEventReinitLobbyGameItem, ReinitItem);

@@ -6,12 +6,3 @@ public enum EWheelFlareState
 	spin,
 	win
 }
-
-/// <summary>
-/// coins is zero and is therefore the default prize.
-/// </summary>
-public enum EWheelPrize
-{
-	coins = 0,
-	gems
-}

@@ -1,0 +1,7 @@
+// Stands in for the NGUI UI library: UITexture, a widget showing a whole texture.
+using UnityEngine;
+
+public class UITexture : UIWidget
+{
+	public Texture mainTexture;
+}
