@@ -52,6 +52,7 @@ public class UISpriteAnimation : MonoBehaviour
 			return;
 		mDelta += Time.deltaTime;
 		float rate = 1f / mFPS;
+		int shown = mIndex;
 		while (mDelta >= rate && mActive)
 		{
 			mDelta -= rate;
@@ -62,7 +63,9 @@ public class UISpriteAnimation : MonoBehaviour
 			else
 				mActive = false;
 		}
-		mSprite.spriteName = mNames[mIndex];
+		// The sprite changes only when a frame passes, so a name set meanwhile stays.
+		if (mIndex != shown)
+			mSprite.spriteName = mNames[mIndex];
 	}
 
 	/// <summary>Collects the frame names again from the sprite's atlas and restarts.</summary>

@@ -39,7 +39,8 @@
 //                      "money1" coins per coin of bet per line).
 //   prices.json        {"background_url": "/static/...png", "price": [{"packet", "coins",
 //                      "price": "4.99", "coins_total"}]}
-//   wheel.json         {"values": [{"id", "type": "money1"|"money2", "amount"}]}
+//   wheel.json         {"values": [{"id", "type": "money1"|"money2", "amount"}]}; ids 1-10, as the
+//                      client's wheel has ten slots (id n on label n-1)
 //   leaderboard.json   {"score_table": [{"facebook_id", "name", "level"}]} (players linked to a
 //                      social id join it, sorted by level)
 //   ad.json            {"ad": {"banner_url", "url"}} (no "ad": no banner)

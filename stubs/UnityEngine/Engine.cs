@@ -78,6 +78,9 @@ namespace UnityEngine
 			Application.s_LoadedLevelName = "";
 			Application.s_LoadedLevel = 0;
 			PlayerPrefs.DeleteAllAndFile();
+			// A fresh device: no downloaded games or cached pictures either.
+			string cache = Path.Combine(DataPath, "cache");
+			if (Directory.Exists(cache)) Directory.Delete(cache, true);
 			WWW.ResetAll();
 			lock (Log) Log.Clear();
 		}
