@@ -1,5 +1,5 @@
 // Stands in for the NGUI UI library: EventDelegate, a serializable call of a method by name on a
-// MonoBehaviour (with parameters), or of a C# callback.
+// MonoBehaviour (with parameters).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,8 +9,6 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	/// <summary>
 	/// One argument of the call: obj itself, or the field or property of obj that field names
 	/// (obj itself when obj has no such member), unless a value was set directly.
@@ -32,12 +30,6 @@ public class EventDelegate
 		{
 			this.obj = obj;
 			this.field = field;
-		}
-
-		public Parameter(object value)
-		{
-			mValue = value;
-			mHasValue = true;
 		}
 
 		public object value
@@ -71,15 +63,9 @@ public class EventDelegate
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
 	[SerializeField] Parameter[] mParameters;
-	Callback mCallback;
 
 	public EventDelegate()
 	{
-	}
-
-	public EventDelegate(Callback call)
-	{
-		mCallback = call;
 	}
 
 	public EventDelegate(MonoBehaviour target, string methodName)
@@ -91,13 +77,13 @@ public class EventDelegate
 	public MonoBehaviour target
 	{
 		get { return mTarget; }
-		set { mTarget = value; mCallback = null; }
+		set { mTarget = value; }
 	}
 
 	public string methodName
 	{
 		get { return mMethodName; }
-		set { mMethodName = value; mCallback = null; }
+		set { mMethodName = value; }
 	}
 
 	public Parameter[] parameters
@@ -107,16 +93,11 @@ public class EventDelegate
 	}
 
 	/// <summary>
-	/// Calls the callback, or the target's method (private ones too, the most derived class's
+	/// Calls the target's method (private ones too, the most derived class's
 	/// first) with the parameters' values. False when there is nothing to call.
 	/// </summary>
 	public bool Execute()
 	{
-		if (mCallback != null)
-		{
-			mCallback();
-			return true;
-		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName))
 			return false;
 

@@ -12,15 +12,6 @@ public static class NGUITools
 		return go;
 	}
 
-	/// <summary>A live copy of prefab placed as a child of parent, at its origin with scale one.</summary>
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
-	{
-		GameObject go = (GameObject)Object.Instantiate(prefab);
-		go.name = prefab.name;
-		Attach(go, parent);
-		return go;
-	}
-
 	/// <summary>A new child of parent named after T, holding a new T.</summary>
 	public static T AddChild<T>(GameObject parent) where T : Component
 	{

@@ -10,7 +10,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
 	}
 
 	/// <summary>The UI camera, set when one awakes or is enabled.</summary>

@@ -5,7 +5,6 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	[SerializeField] float mAlpha = 1f;
-	public int depth = 0;
 
 	public override float alpha
 	{

@@ -35,12 +35,6 @@ public class UISpriteAnimation : MonoBehaviour
 		}
 	}
 
-	/// <summary>False once a non-looping animation has shown its last frame.</summary>
-	public bool isPlaying
-	{
-		get { return mActive; }
-	}
-
 	void Start()
 	{
 		RebuildSpriteList();

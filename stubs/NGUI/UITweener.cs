@@ -44,13 +44,6 @@ public abstract class UITweener : MonoBehaviour
 	float mDelayLeft = 0f;
 	bool mStarted = false;
 
-	/// <summary>Position of the tween between its start (0) and its end (1), before easing.</summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Math.Clamp(value, 0f, 1f); }
-	}
-
 	void Update()
 	{
 		float delta = Time.deltaTime;
@@ -176,12 +169,6 @@ public abstract class UITweener : MonoBehaviour
 	{
 		if (del != null)
 			onFinished.Add(del);
-	}
-
-	public void AddOnFinished(EventDelegate.Callback callback)
-	{
-		if (callback != null)
-			onFinished.Add(new EventDelegate(callback));
 	}
 
 	/// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's static services: Application, Resources, PlayerPrefs, Time,
-// Input, Screen, SystemInfo, Debug, and the enums they use. No Unity code runs here: the
+// Input, Screen, Debug, and the enums they use. No Unity code runs here: the
 // platform is Android, time is virtual, input comes from EngineHost.PressKey.
 using System;
 using System.Collections.Generic;
@@ -66,40 +66,6 @@ namespace UnityEngine
 		BelowNormal = 1,
 		Normal = 2,
 		High = 4
-	}
-
-	public enum NetworkReachability
-	{
-		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
-		ReachableViaLocalAreaNetwork = 2
-	}
-
-	public enum DeviceType
-	{
-		Unknown = 0,
-		Handheld = 1,
-		Console = 2,
-		Desktop = 3
-	}
-
-	public enum TouchPhase
-	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
-	}
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
 	public enum KeyCode
@@ -171,23 +137,10 @@ namespace UnityEngine
 	public static class Application
 	{
 		internal static string s_LoadedLevelName = "";
-		internal static int s_LoadedLevel;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool isWebPlayer { get { return false; } }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
-		public static int loadedLevel { get { return s_LoadedLevel; } }
-		public static int levelCount { get { return EngineHost.s_SceneOrder.Count; } }
-		public static bool isLoadingLevel { get { return Engine.IsLoadingLevel; } }
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string version { get { return "1.0"; } }
-		public static string bundleIdentifier { get { return "com.standin.game"; } }
-		public static string unityVersion { get { return "4.6.9f1"; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		static string Folder(string sub)
 		{
@@ -195,10 +148,8 @@ namespace UnityEngine
 			Directory.CreateDirectory(p);
 			return p;
 		}
-		public static string dataPath { get { return EngineHost.DataPath; } }
 		public static string streamingAssetsPath { get { return Folder("streamingAssets"); } }
 		public static string temporaryCachePath { get { return Folder("cache"); } }
-		public static string persistentDataPath { get { return Folder("persistent"); } }
 
 		/// <summary>Recorded in EngineHost.OpenedUrls.</summary>
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }
@@ -207,10 +158,6 @@ namespace UnityEngine
 
 		/// <summary>The load runs at the end of the current frame (of the next one outside a frame).</summary>
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.LoadLevel(levelName); }
-		public static void LoadLevel(string levelName) { Engine.LoadLevel(levelName); }
-		public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
-		public static void ExternalCall(string functionName, params object[] args) { }
-		public static void ExternalEval(string script) { }
 	}
 
 	public static class Resources
@@ -226,14 +173,12 @@ namespace UnityEngine
 			Object o = Load(path);
 			return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();
 			op.m_Done = true;
 			return op;
 		}
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	/// <summary>Kept in memory and written to DataPath/playerprefs.json on every change.</summary>
@@ -291,19 +236,14 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { lock (s_Lock) { EnsureLoaded(); Remove(key); s_Ints[key] = value; Persist(); } }
-		public static void SetFloat(string key, float value) { lock (s_Lock) { EnsureLoaded(); Remove(key); s_Floats[key] = value; Persist(); } }
 		public static void SetString(string key, string value) { lock (s_Lock) { EnsureLoaded(); Remove(key); s_Strings[key] = value ?? ""; Persist(); } }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { lock (s_Lock) { EnsureLoaded(); int v; return s_Ints.TryGetValue(key, out v) ? v : defaultValue; } }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { lock (s_Lock) { EnsureLoaded(); float v; return s_Floats.TryGetValue(key, out v) ? v : defaultValue; } }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { lock (s_Lock) { EnsureLoaded(); string v; return s_Strings.TryGetValue(key, out v) ? v : defaultValue; } }
 
 		public static bool HasKey(string key) { lock (s_Lock) { EnsureLoaded(); return s_Ints.ContainsKey(key) || s_Floats.ContainsKey(key) || s_Strings.ContainsKey(key); } }
 		public static void DeleteKey(string key) { lock (s_Lock) { EnsureLoaded(); Remove(key); Persist(); } }
-		public static void DeleteAll() { lock (s_Lock) { EnsureLoaded(); s_Ints.Clear(); s_Floats.Clear(); s_Strings.Clear(); Persist(); } }
 		public static void Save() { lock (s_Lock) { EnsureLoaded(); Persist(); } }
 
 		internal static void Unload() { lock (s_Lock) { s_Loaded = false; } }
@@ -322,40 +262,26 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double s_Time;
-		internal static double s_Unscaled;
-		internal static double s_LevelLoadTime;
 		static float s_Delta;
-		static float s_UnscaledDelta;
 		static int s_Frame;
 
 		public static float time { get { return (float)s_Time; } }
 		public static float deltaTime { get { return s_Delta; } }
 		public static float smoothDeltaTime { get { return s_Delta; } }
-		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
-		public static float unscaledTime { get { return (float)s_Unscaled; } }
-		/// <summary>Virtual too (unscaled game time), so real-time tweens advance with the frames.</summary>
-		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
-		public static float fixedTime { get { return (float)s_Time; } }
 		public static int frameCount { get { return s_Frame; } }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static int captureFramerate { get; set; }
 
 		internal static void Advance(float dt)
 		{
 			s_Frame++;
-			s_UnscaledDelta = dt;
-			s_Unscaled += dt;
 			s_Delta = dt * timeScale;
 			s_Time += s_Delta;
 		}
 
 		internal static void Reset()
 		{
-			s_Time = 0; s_Unscaled = 0; s_LevelLoadTime = 0;
-			s_Delta = 0f; s_UnscaledDelta = 0f; s_Frame = 0;
+			s_Time = 0;
+			s_Delta = 0f; s_Frame = 0;
 			timeScale = 1f;
 		}
 	}
@@ -379,28 +305,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyUp(KeyCode key) { return s_Current.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return s_Current.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_Current.Contains(key); }
-		public static bool anyKey { get { return s_Current.Count > 0; } }
-		public static bool anyKeyDown { get { return s_Current.Count > 0; } }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetButton(string name) { return false; }
-		public static bool GetButtonDown(string name) { return false; }
-		public static bool GetButtonUp(string name) { return false; }
-		public static float GetAxis(string name) { return 0f; }
-		public static float GetAxisRaw(string name) { return 0f; }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "There are no touches"); }
-		public static bool multiTouchEnabled { get; set; }
-		public static bool simulateMouseWithTouches { get; set; }
-		public static string inputString { get { return ""; } }
-		public static string compositionString { get { return ""; } }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
 	}
 
@@ -408,7 +312,6 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static float dpi { get { return 160f; } }
 		public static bool fullScreen { get; set; } = true;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
@@ -416,14 +319,6 @@ namespace UnityEngine
 		public static bool autorotateToPortrait { get; set; } = true;
 		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool showCursor { get; set; } = true;
-
-		public static void SetResolution(int w, int h, bool full)
-		{
-			width = w;
-			height = h;
-			fullScreen = full;
-		}
 
 		internal static void Reset()
 		{
@@ -434,24 +329,9 @@ namespace UnityEngine
 		}
 	}
 
-	public static class SystemInfo
-	{
-		public static string deviceUniqueIdentifier { get { return "standin-device-0001"; } }
-		public static string deviceModel { get { return "Stand-in Device"; } }
-		public static string deviceName { get { return "standin"; } }
-		public static DeviceType deviceType { get { return DeviceType.Handheld; } }
-		public static string operatingSystem { get { return "Android OS 4.4.2 / API-19"; } }
-		public static int systemMemorySize { get { return 2048; } }
-		public static int graphicsMemorySize { get { return 512; } }
-		public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-	}
-
 	/// <summary>Every message goes to EngineHost.Log (as given) and to standard output (with its level).</summary>
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		static void Write(string level, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();
@@ -460,21 +340,8 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
-		public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write("Error: ", exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 	}
 }

@@ -30,19 +30,6 @@ namespace UnityEngine
 		ATC_RGBA8 = 36
 	}
 
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
-
-	public enum TextureWrapMode
-	{
-		Repeat = 0,
-		Clamp = 1
-	}
-
 	public class Texture : Object
 	{
 		internal int m_Width;
@@ -50,38 +37,24 @@ namespace UnityEngine
 
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
 	{
 		byte[] m_Bytes;
 		Color32[] m_Pixels;
-		bool m_PixelsChanged;
-
-		public TextureFormat format { get; private set; }
-		public int mipmapCount { get { return 1; } }
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			m_Width = width;
 			m_Height = height;
-			this.format = format;
 		}
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
-
-		/// <summary>Stand-in extra: the image bytes last given to LoadImage (null when none).</summary>
-		public byte[] bytes { get { return m_Bytes; } }
 
 		/// <summary>Takes the size of a PNG or JPEG image; anything else gives Unity's 8x8 placeholder and false.</summary>
 		public bool LoadImage(byte[] data)
 		{
 			m_Pixels = null;
-			m_PixelsChanged = false;
 			int w, h;
 			if (data != null && ReadImageSize(data, out w, out h))
 			{
@@ -97,21 +70,6 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			m_Pixels = null;
-			m_Bytes = null;
-			return true;
-		}
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			this.format = format;
-			return Resize(width, height);
-		}
 
 		Color32[] Pixels()
 		{
@@ -120,54 +78,12 @@ namespace UnityEngine
 			return m_Pixels;
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			Color32[] p = Pixels();
-			if (m_Width <= 0 || m_Height <= 0) return Color.clear;
-			x = Mathf.Clamp(x, 0, m_Width - 1);
-			y = Mathf.Clamp(y, 0, m_Height - 1);
-			return p[y * m_Width + x];
-		}
-		public void SetPixel(int x, int y, Color color)
-		{
-			Color32[] p = Pixels();
-			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-			p[y * m_Width + x] = color;
-			m_PixelsChanged = true;
-		}
-		public Color[] GetPixels()
-		{
-			Color32[] p = Pixels();
-			Color[] r = new Color[p.Length];
-			for (int i = 0; i < p.Length; i++) r[i] = p[i];
-			return r;
-		}
-		public void SetPixels(Color[] colors)
-		{
-			Color32[] p = Pixels();
-			for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
-			m_PixelsChanged = true;
-		}
-		public Color32[] GetPixels32() { return (Color32[])Pixels().Clone(); }
-		public void SetPixels32(Color32[] colors)
-		{
-			Color32[] p = Pixels();
-			Array.Copy(colors, p, Math.Min(p.Length, colors.Length));
-			m_PixelsChanged = true;
-		}
-
 		/// <summary>The loaded PNG's bytes when unchanged, else a PNG of the texture's size and pixels.</summary>
 		public byte[] EncodeToPNG()
 		{
-			if (m_Bytes != null && !m_PixelsChanged && IsPng(m_Bytes)) return (byte[])m_Bytes.Clone();
+			if (m_Bytes != null && IsPng(m_Bytes)) return (byte[])m_Bytes.Clone();
 			return BuildPng(m_Width, m_Height, Pixels());
 		}
-
-		static Texture2D s_White;
-		static Texture2D s_Black;
-		public static Texture2D whiteTexture { get { if (s_White == null) { s_White = new Texture2D(4, 4); s_White.SetPixels32(Fill(16, new Color32(255, 255, 255, 255))); } return s_White; } }
-		public static Texture2D blackTexture { get { if (s_Black == null) { s_Black = new Texture2D(4, 4); s_Black.SetPixels32(Fill(16, new Color32(0, 0, 0, 255))); } return s_Black; } }
-		static Color32[] Fill(int n, Color32 c) { Color32[] r = new Color32[n]; for (int i = 0; i < n; i++) r[i] = c; return r; }
 
 		// ---- image size reading and PNG writing ----
 
@@ -284,31 +200,13 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Rect textureRect { get { return rect; } }
-		/// <summary>In pixels from the rect's bottom-left corner, as in Unity.</summary>
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 size = new Vector2(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit);
-				Vector2 center = new Vector2((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit);
-				return new Bounds(center, size);
-			}
-		}
 
 		public Sprite() { }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			Sprite s = new Sprite();
 			s.texture = texture;
-			s.rect = rect;
-			s.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			s.pixelsPerUnit = pixelsPerUnit;
 			s.name = texture != null ? texture.name : "";
 			return s;
 		}
@@ -316,39 +214,12 @@ namespace UnityEngine
 
 	public sealed class Font : Object
 	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-		public Material material { get; set; }
-		public bool dynamic { get { return true; } }
-		public int fontSize { get; set; } = 16;
-		public bool HasCharacter(char c) { return true; }
-		public void RequestCharactersInTexture(string characters) { }
-		public void RequestCharactersInTexture(string characters, int size) { }
 	}
 
 	/// <summary>A clip of a given length (seconds); nothing is played.</summary>
 	public sealed class AudioClip : Object
 	{
-		public AudioClip() { }
-		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 		public float length { get; set; }
-		public int samples { get; set; }
-		public int channels { get; set; } = 1;
-		public int frequency { get; set; } = 44100;
-		public bool isReadyToPlay { get { return true; } }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			AudioClip c = new AudioClip(name, frequency > 0 ? (float)lengthSamples / frequency : 0f);
-			c.samples = lengthSamples;
-			c.channels = channels;
-			c.frequency = frequency;
-			return c;
-		}
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			return Create(name, lengthSamples, channels, frequency, stream);
-		}
 	}
 
 	public sealed class Shader : Object
@@ -363,39 +234,13 @@ namespace UnityEngine
 			if (!s_Shaders.TryGetValue(name, out s)) { s = new Shader(); s.name = name; s_Shaders[name] = s; }
 			return s;
 		}
-		public static int PropertyToID(string name) { return name == null ? 0 : name.GetHashCode(); }
-		public bool isSupported { get { return true; } }
 	}
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
-
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
-		public Material(Material source)
-		{
-			shader = source.shader;
-			name = source.name;
-			foreach (KeyValuePair<string, object> p in source.m_Props) m_Props[p.Key] = p.Value;
-		}
 
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = -1;
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-
-		public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
-		public void SetColor(string name, Color c) { m_Props[name] = c; }
-		public Color GetColor(string name) { object v; return m_Props.TryGetValue(name, out v) && v is Color ? (Color)v : Color.white; }
-		public void SetTexture(string name, Texture t) { m_Props[name] = t; }
-		public Texture GetTexture(string name) { object v; return m_Props.TryGetValue(name, out v) ? v as Texture : null; }
-		public void SetFloat(string name, float f) { m_Props[name] = f; }
-		public float GetFloat(string name) { object v; return m_Props.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-		public void SetVector(string name, Vector4 v) { m_Props[name] = v; }
-		public Vector4 GetVector(string name) { object v; return m_Props.TryGetValue(name, out v) && v is Vector4 ? (Vector4)v : Vector4.zero; }
-		public void CopyPropertiesFromMaterial(Material m) { foreach (KeyValuePair<string, object> p in m.m_Props) m_Props[p.Key] = p.Value; }
 	}
 
 	public class RuntimeAnimatorController : Object

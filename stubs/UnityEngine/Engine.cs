@@ -76,7 +76,6 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.Reset();
 			Application.s_LoadedLevelName = "";
-			Application.s_LoadedLevel = 0;
 			PlayerPrefs.DeleteAllAndFile();
 			// A fresh device: no downloaded games or cached pictures either.
 			string cache = Path.Combine(DataPath, "cache");
@@ -390,7 +389,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>Calls a method by name on one script and returns its result (used by StartCoroutine(string) and Invoke).</summary>
+		/// <summary>Calls a method by name on one script and returns its result (used by StartCoroutine(string)).</summary>
 		internal static object Invoke(MonoBehaviour mb, string name, object arg, bool hasArg, bool rethrow)
 		{
 			MethodInfo m = FindMethod(mb.GetType(), name, arg, hasArg);
@@ -539,15 +538,6 @@ namespace UnityEngine
 				if (co.m_Owner == (object)owner && !co.m_Finished && match(co)) co.m_Finished = true;
 		}
 
-		internal static bool HasCoroutine(MonoBehaviour owner, string name)
-		{
-			foreach (Coroutine co in s_Coroutines)
-				if (co.m_Owner == (object)owner && !co.m_Finished && co.m_Name != null
-					&& (name != null ? co.m_Name == name : co.m_Name.StartsWith(MonoBehaviour.InvokePrefix, StringComparison.Ordinal)))
-					return true;
-			return false;
-		}
-
 		// ---------------- destruction ----------------
 
 		internal static void ScheduleDestroy(Object obj, float t)
@@ -642,8 +632,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		internal static bool IsLoadingLevel { get { return s_PendingLoads.Count > 0; } }
-
 		static void ProcessLoads()
 		{
 			while (s_PendingLoads.Count > 0)
@@ -656,8 +644,6 @@ namespace UnityEngine
 				int level = EngineHost.s_SceneOrder.IndexOf(load.Key);
 				if (level < 0) level = 0;
 				Application.s_LoadedLevelName = load.Key;
-				Application.s_LoadedLevel = level;
-				Time.s_LevelLoadTime = Time.s_Time;
 				Action build;
 				if (EngineHost.s_Scenes.TryGetValue(load.Key, out build) && build != null)
 				{

@@ -6,19 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		static int s_NextId;
@@ -26,8 +13,6 @@ namespace UnityEngine
 		[NonSerialized] internal int m_InstanceID = ++s_NextId;
 		[NonSerialized] internal bool m_Destroyed;
 		[NonSerialized] string m_Name = "";
-
-		public HideFlags hideFlags { get; set; }
 
 		/// <summary>A component's name is its GameObject's name, as in Unity.</summary>
 		public string name
@@ -39,11 +24,7 @@ namespace UnityEngine
 		internal virtual string GetName() { return m_Name; }
 		internal virtual void SetName(string value) { m_Name = value ?? ""; }
 
-		public int GetInstanceID() { return m_InstanceID; }
 		internal static int NewInstanceID() { return ++s_NextId; }
-
-		/// <summary>False once destroyed: a destroyed object equals null.</summary>
-		internal bool IsAlive { get { return !m_Destroyed; } }
 
 		static bool CompareBaseObjects(Object a, Object b)
 		{
@@ -68,10 +49,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return m_InstanceID; }
 		public override string ToString() { return GetName() + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Instantiate(original, false, Vector3.zero, Quaternion.identity);
-		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Engine.Instantiate(original, true, position, rotation);
@@ -86,9 +63,6 @@ namespace UnityEngine
 		/// <summary>Destroyed at the end of the frame where t seconds of game time have passed.</summary>
 		public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -111,12 +85,6 @@ namespace UnityEngine
 			for (int i = 0; i < all.Length; i++) r[i] = (T)all[i];
 			return r;
 		}
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = Engine.FindObjectsOfType(type, true);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type, false); }
 	}
 
 	public class YieldInstruction
@@ -127,15 +95,6 @@ namespace UnityEngine
 	{
 		internal float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-	}
-
-	/// <summary>Resumes on the next frame (frames have no separate render phase here).</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
 	}
 
 	/// <summary>Returned by StartCoroutine; yielding it waits until that coroutine has finished.</summary>
@@ -159,8 +118,6 @@ namespace UnityEngine
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public enum SendMessageOptions
@@ -179,7 +136,6 @@ namespace UnityEngine
 		public Type m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -187,31 +143,8 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class DisallowMultipleComponent : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName) { }
-		public AddComponentMenu(string menuName, int order) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-	public sealed class ContextMenu : Attribute
-	{
-		public ContextMenu(string name) { }
-	}
-
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute
 	{
 	}
 
@@ -230,32 +163,6 @@ namespace UnityEngine
 	public sealed class SpaceAttribute : Attribute
 	{
 		public readonly float height;
-		public SpaceAttribute() { height = 8f; }
 		public SpaceAttribute(float height) { this.height = height; }
-	}
-
-	public sealed class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-	}
-
-	public sealed class RangeAttribute : PropertyAttribute
-	{
-		public readonly float min;
-		public readonly float max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-
-	public sealed class MultilineAttribute : PropertyAttribute
-	{
-		public MultilineAttribute() { }
-		public MultilineAttribute(int lines) { }
-	}
-
-	public sealed class TextAreaAttribute : PropertyAttribute
-	{
-		public TextAreaAttribute() { }
-		public TextAreaAttribute(int minLines, int maxLines) { }
 	}
 }

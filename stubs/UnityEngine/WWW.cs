@@ -16,21 +16,17 @@ namespace UnityEngine
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		static readonly List<WWW> s_InFlight = new List<WWW>();
 
-		readonly string m_Url;
 		Task m_Task;
 		bool m_Done;
 		byte[] m_Bytes;
 		string m_Error;
-		Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 		Texture2D m_Texture;
 		AssetBundle m_Bundle;
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			m_Url = url;
 			string target = EngineHost.MapUrl(url);
 			m_Task = Task.Run(() => Fetch(target, postData, headers));
 			lock (s_InFlight) s_InFlight.Add(this);
@@ -38,7 +34,6 @@ namespace UnityEngine
 
 		/// <summary>Downloads (no cache here).</summary>
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
 
 		async Task Fetch(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -60,11 +55,6 @@ namespace UnityEngine
 					using (HttpResponseMessage resp = await s_Client.SendAsync(req).ConfigureAwait(false))
 					{
 						byte[] body = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-						Dictionary<string, string> hs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-						hs["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-						foreach (var h in resp.Headers) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-						foreach (var h in resp.Content.Headers) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-						m_Headers = hs;
 						m_Bytes = body;
 						if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 					}
@@ -109,16 +99,11 @@ namespace UnityEngine
 			lock (s_InFlight) s_InFlight.Clear();
 		}
 
-		public string url { get { return m_Url; } }
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
-		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
-		public int bytesDownloaded { get { return m_Done && m_Bytes != null ? m_Bytes.Length : 0; } }
-		public int size { get { return bytesDownloaded; } }
 		public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 		/// <summary>Null on success (and while in flight); a message on failure or a non-2xx status.</summary>
 		public string error { get { return m_Done ? m_Error : null; } }
-		public Dictionary<string, string> responseHeaders { get { return m_Done ? m_Headers : new Dictionary<string, string>(); } }
 		public byte[] bytes { get { return m_Done && m_Bytes != null ? m_Bytes : new byte[0]; } }
 		public string text
 		{
@@ -144,8 +129,6 @@ namespace UnityEngine
 				return m_Texture;
 			}
 		}
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 
 		/// <summary>An AssetBundle holding the bytes; null on error or while in flight.</summary>
 		public AssetBundle assetBundle
@@ -159,11 +142,6 @@ namespace UnityEngine
 		}
 
 		public void Dispose() { }
-
-		public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
-		public static string EscapeURL(string s, Encoding e) { return EscapeURL(s); }
-		public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace("+", " ")); }
-		public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
 	}
 
 	/// <summary>Form fields posted as application/x-www-form-urlencoded.</summary>
@@ -172,11 +150,7 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-
-		/// <summary>Stand-in extra: the fields added so far, in order.</summary>
-		public List<KeyValuePair<string, string>> fields { get { return m_Fields; } }
 
 		public Dictionary<string, string> headers
 		{
@@ -202,13 +176,9 @@ namespace UnityEngine
 	public sealed class AssetBundle : Object
 	{
 		public byte[] bytes { get; private set; }
-		public bool unloaded { get; private set; }
 
 		public AssetBundle(byte[] bytes) { this.bytes = bytes; }
 
-		public Object mainAsset { get { return null; } }
-
-		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type)
 		{
 			Object o = Resources.Load(name, type);
@@ -217,12 +187,7 @@ namespace UnityEngine
 				if ((p.Key.EndsWith("/" + name, StringComparison.OrdinalIgnoreCase)) && p.Value && type.IsInstanceOfType(p.Value)) return p.Value;
 			return null;
 		}
-		public T Load<T>(string name) where T : Object { return Load(name, typeof(T)) as T; }
 		public Object[] LoadAll() { return new Object[0]; }
-		public Object[] LoadAll(Type type) { return new Object[0]; }
-		public bool Contains(string name) { return Load(name) != null; }
-		public void Unload(bool unloadAllLoadedObjects) { unloaded = true; }
-
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle(binary); }
+		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 }
