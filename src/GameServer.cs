@@ -37,8 +37,8 @@ public class GameServer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Parameter values are sent as invariant text (a bet of 0.5 goes as "0.5"). method "GET" sends
-	/// them as a query string instead of a form.
+	/// Parameter values are sent as invariant text (a bet of 0.5 goes as "0.5"); every call posts
+	/// a form, whatever the method says.
 	/// </summary>
 	public void Request(string path, string method, Dictionary<string, object> parameters, Action<RequestData> callback)
 	{
@@ -47,40 +47,21 @@ public class GameServer : MonoBehaviour
 
 	IEnumerator SendRequest(string path, string method, Dictionary<string, object> parameters, Action<RequestData> callback)
 	{
-		Dictionary<string, string> values = new Dictionary<string, string>();
+		WWWForm form = new WWWForm();
 		if (parameters != null)
 		{
 			foreach (KeyValuePair<string, object> pair in parameters)
 			{
-				values[pair.Key] = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+				form.AddField(pair.Key, Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
 			}
 		}
-		// "token" names the session: it replaces a caller's own "token" value once the player has one.
+		// "token" names the player's session on the server.
 		if (!string.IsNullOrEmpty(token))
 		{
-			values["token"] = token;
+			form.AddField("token", token);
 		}
 
-		string url = domain + "/api/v1/" + path;
-		WWW www;
-		if (method != null && method.ToUpperInvariant() == "GET")
-		{
-			List<string> query = new List<string>();
-			foreach (KeyValuePair<string, string> pair in values)
-			{
-				query.Add(Uri.EscapeDataString(pair.Key) + "=" + Uri.EscapeDataString(pair.Value));
-			}
-			www = new WWW(query.Count > 0 ? url + "?" + string.Join("&", query.ToArray()) : url);
-		}
-		else
-		{
-			WWWForm form = new WWWForm();
-			foreach (KeyValuePair<string, string> pair in values)
-			{
-				form.AddField(pair.Key, pair.Value);
-			}
-			www = new WWW(url, form);
-		}
+		WWW www = new WWW(domain + "/api/v1/" + path, form);
 		yield return www;
 
 		RequestData data = ParseReply(www.error, www.error == null ? www.text : null);

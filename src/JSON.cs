@@ -136,7 +136,7 @@ public class JSON
 	}
 
 	/// <summary>
-	/// Each element converted to T (int, float, double, long, bool, string, JSON, or an array of
+	/// Each element converted to T (int, float, JSON, or an array of
 	/// these such as int[] for "pos"); a missing key gives an empty array, a single value one
 	/// element.
 	/// </summary>
@@ -164,10 +164,6 @@ public class JSON
 	{
 		if (type == typeof(int)) return ValueToInt(value);
 		if (type == typeof(float)) return (float)ValueToDouble(value);
-		if (type == typeof(double)) return ValueToDouble(value);
-		if (type == typeof(long)) return (long)ValueToDouble(value);
-		if (type == typeof(bool)) return ValueToBool(value);
-		if (type == typeof(string)) return ValueToString(value);
 		if (type == typeof(JSON))
 		{
 			JSON json = value as JSON;
@@ -220,7 +216,7 @@ public class JSON
 		{
 			return d != 0;
 		}
-		return s == "true" || s == "yes";
+		return s == "true";
 	}
 
 	static string ValueToString(object value)
@@ -297,15 +293,9 @@ public class JSON
 		{
 			writer.WriteNullValue();
 		}
-		else if (value is Dictionary<string, object>)
+		else if (value is long)
 		{
-			JSON wrapped = new JSON();
-			wrapped.fields = (Dictionary<string, object>)value;
-			WriteValue(writer, wrapped);
-		}
-		else if (value is long || value is int)
-		{
-			writer.WriteNumberValue(System.Convert.ToInt64(value, CultureInfo.InvariantCulture));
+			writer.WriteNumberValue((long)value);
 		}
 		else
 		{

@@ -11,20 +11,10 @@ public class TimerSale : MonoBehaviour
 	private float finishTime;
 
 	/// <summary>
-	/// A new start replaces the running countdown. Zero or less means no sale: any
-	/// countdown ends and Finished is raised.
+	/// A new start replaces the running countdown.
 	/// </summary>
 	public static void StartTimer(int seconds)
 	{
-		if (seconds <= 0)
-		{
-			if (current != null)
-				Destroy(current.gameObject);
-			current = null;
-			EventAggregator.CallEvent(ESlotEvent.SlotEventSaleTimerFinished);
-			return;
-		}
-
 		if (current == null)
 		{
 			GameObject go = new GameObject("TimerSale");

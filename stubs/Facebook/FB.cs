@@ -44,8 +44,6 @@ public sealed class FB
 	private static int lastId = 1000;
 	private static readonly Dictionary<string, int> postedScores = new Dictionary<string, int>();
 
-	/// <summary>Test switch: the next logins are cancelled by the user.</summary>
-	public static bool TestCancelLogin = false;
 	/// <summary>App requests sent (POST me/apprequests and AppRequest): their fields and "id".</summary>
 	public static readonly List<Dictionary<string, string>> AppRequests = new List<Dictionary<string, string>>();
 	/// <summary>Feed posts (POST me/feed): their fields and "id".</summary>
@@ -62,7 +60,6 @@ public sealed class FB
 	{
 		loggedIn = false;
 		IsInitialized = false;
-		TestCancelLogin = false;
 		postedScores.Clear();
 		AppRequests.Clear();
 		FeedPosts.Clear();
@@ -78,7 +75,7 @@ public sealed class FB
 
 	public static void Login(string scope, FacebookDelegate callback)
 	{
-		if (!TestCancelLogin) loggedIn = true;
+		loggedIn = true;
 		JsonObject reply = loggedIn
 			? new JsonObject { ["is_logged_in"] = true, ["user_id"] = UserId, ["access_token"] = AccessToken, ["granted_scopes"] = scope }
 			: new JsonObject { ["is_logged_in"] = false, ["cancelled"] = true };

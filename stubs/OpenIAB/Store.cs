@@ -19,17 +19,17 @@ namespace OpenIAB
 		/// <summary>Set only by a test's own call; purchases are never paid otherwise.</summary>
 		public static bool TestPaid = false;
 
-		public static bool IsReady { get; private set; }
-		public static readonly List<string> Skus = new List<string>();
+		static bool ready;
+		static readonly List<string> products = new List<string>();
 		/// <summary>Every paid purchase, in order.</summary>
 		public static readonly List<Purchase> Purchases = new List<Purchase>();
 
 		/// <summary>Registers the products (replacing earlier ones) and reports ready at once.</summary>
 		public static void Init(string[] skus, Action<bool> onReady)
 		{
-			Skus.Clear();
-			if (skus != null) Skus.AddRange(skus);
-			IsReady = true;
+			products.Clear();
+			if (skus != null) products.AddRange(skus);
+			ready = true;
 			if (onReady != null) onReady(true);
 		}
 
@@ -37,8 +37,8 @@ namespace OpenIAB
 		public static void PurchaseProduct(string sku, Action<Purchase, string> onResult)
 		{
 			string error = null;
-			if (!IsReady) error = "store not initialised";
-			else if (!Skus.Contains(sku)) error = "unknown product " + sku;
+			if (!ready) error = "store not initialised";
+			else if (!products.Contains(sku)) error = "unknown product " + sku;
 			else if (!TestPaid) error = "unpaid";
 
 			Purchase purchase = null;
@@ -62,8 +62,8 @@ namespace OpenIAB
 		public static void Reset()
 		{
 			TestPaid = false;
-			IsReady = false;
-			Skus.Clear();
+			ready = false;
+			products.Clear();
 			Purchases.Clear();
 		}
 	}
