@@ -12,8 +12,6 @@ public class TweenValue : UITweener
 	public float value;
 
 	private Action<float> onValue;
-	private UILabel label;
-	private string format;
 
 	protected override void OnUpdate(float factor)
 	{
@@ -21,9 +19,6 @@ public class TweenValue : UITweener
 
 		if (onValue != null)
 			onValue(value);
-
-		if (label != null)
-			label.text = string.Format(format, value);
 	}
 
 	/// <summary>
@@ -36,8 +31,6 @@ public class TweenValue : UITweener
 		comp.to = to;
 		comp.value = from;
 		comp.onValue = onValue;
-		comp.label = null;
-		comp.format = null;
 
 		if (duration <= 0f)
 			comp.Sample(1f, true);
@@ -51,17 +44,6 @@ public class TweenValue : UITweener
 	/// </summary>
 	public static TweenValue BeginLabel(UILabel label, float duration, float from, float to, string format)
 	{
-		TweenValue comp = Begin<TweenValue>(label.gameObject, duration);
-		comp.from = from;
-		comp.to = to;
-		comp.value = from;
-		comp.onValue = null;
-		comp.label = label;
-		comp.format = format;
-
-		if (duration <= 0f)
-			comp.Sample(1f, true);
-
-		return comp;
+		return Begin(label.gameObject, duration, from, to, v => label.text = string.Format(format, v));
 	}
 }
