@@ -10,128 +10,36 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5,
 		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		PS3 = 9,
-		XBOX360 = 10,
-		Android = 11,
-		LinuxPlayer = 13,
-		FlashPlayer = 15,
-		WebGLPlayer = 17,
-		MetroPlayerX86 = 18,
-		MetroPlayerX64 = 19,
-		MetroPlayerARM = 20,
-		WP8Player = 21,
-		BlackBerryPlayer = 22,
-		TizenPlayer = 23
+		Android = 11
 	}
 
 	public enum DeviceOrientation
 	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
 		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		FaceUp = 5,
-		FaceDown = 6
+		LandscapeRight = 4
 	}
 
 	public enum ScreenOrientation
 	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
 		LandscapeLeft = 3,
-		Landscape = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5
+		LandscapeRight = 4
 	}
 
 	public sealed class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public enum ThreadPriority
 	{
 		Low = 0,
-		BelowNormal = 1,
-		Normal = 2,
-		High = 4
+		Normal = 2
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Clear = 12,
-		Return = 13,
-		Pause = 19,
-		Escape = 27,
-		Space = 32,
-		Exclaim = 33,
-		Quote = 39,
-		Comma = 44,
-		Minus = 45,
-		Period = 46,
-		Slash = 47,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Colon = 58,
-		Semicolon = 59,
-		Less = 60,
-		Equals = 61,
-		Greater = 62,
-		Question = 63,
-		At = 64,
-		LeftBracket = 91,
-		Backslash = 92,
-		RightBracket = 93,
-		Underscore = 95,
-		BackQuote = 96,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		KeypadPeriod = 266,
-		KeypadDivide = 267,
-		KeypadMultiply = 268,
-		KeypadMinus = 269,
-		KeypadPlus = 270,
-		KeypadEnter = 271,
-		KeypadEquals = 272,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
-		Insert = 277,
-		Home = 278,
-		End = 279,
-		PageUp = 280,
-		PageDown = 281,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
-		Numlock = 300,
-		CapsLock = 301,
-		ScrollLock = 302,
-		RightShift = 303,
-		LeftShift = 304,
-		RightControl = 305,
-		LeftControl = 306,
-		RightAlt = 307,
-		LeftAlt = 308,
-		Menu = 319,
-		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
-		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-		JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9,
-		JoystickButton10, JoystickButton11, JoystickButton12, JoystickButton13, JoystickButton14,
-		JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19
+		Escape = 27
 	}
 
 	public static class Application
@@ -312,8 +220,7 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int sleepTimeout { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 		public static bool autorotateToPortrait { get; set; } = true;
@@ -322,8 +229,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			width = 1280; height = 720; fullScreen = true;
-			sleepTimeout = SleepTimeout.SystemSetting;
+			width = 1280; height = 720;
+			sleepTimeout = 0;
 			autorotateToLandscapeLeft = autorotateToLandscapeRight = autorotateToPortrait = autorotateToPortraitUpsideDown = true;
 			orientation = ScreenOrientation.LandscapeLeft;
 		}
