@@ -155,10 +155,9 @@ public class EventAggregator : MonoBehaviour {
 			if(queueEvents[current_event_id].eventType == ESlotEvent.QueueEventFinishLoop)
 			{
 				//search id of first event with start loop type and continue execution from that position
-				queueEvents.ForEach(evn => { 
-					if(evn.eventType == ESlotEvent.QueueEventStartLoop)
-						current_event_id = queueEvents.IndexOf(evn);
-				});
+				int start_loop_id = queueEvents.FindIndex(evn => evn.eventType == ESlotEvent.QueueEventStartLoop);
+				if(start_loop_id >= 0)
+					current_event_id = start_loop_id;
 			}
 
 			CallEvent(queueEvents[current_event_id].eventType,queueEvents[current_event_id].message);
@@ -170,13 +169,13 @@ public class EventAggregator : MonoBehaviour {
 
 			// A listener can empty the queue during a pause; this ends the loop then.
 			if(current_event_id >= queueEvents.Count)
-				yield break;
+				break;
 
 			yield return new WaitForSeconds(queueEvents[current_event_id].time);
 			current_event_id ++;
 
 			if(current_event_id >= queueEvents.Count)
-				yield break;
+				break;
 		}
 		queueIsRuning = false;
 	}

@@ -103,6 +103,20 @@ public class CommandTests : GameTest
 	}
 
 	[Fact]
+	public void AQueueThatRanToItsEndRunsAgain()
+	{
+		Boot();
+		int calls = 0;
+		EventAggregator.AddListener(ESlotEvent.QueueEventEmptyEvent, m => calls++);
+		EventAggregator.AddEventToQueue(ESlotEvent.QueueEventEmptyEvent, null, 0.1f);
+		EventAggregator.ExecuteQueue();
+		EngineHost.RunFor(1f);
+		EventAggregator.ExecuteQueue();
+		EngineHost.RunFor(1f);
+		Assert.Equal(2, calls);
+	}
+
+	[Fact]
 	public void FreeSpinsPlayByThemselvesWithoutStakeThenShowTheirWinAndClosingGoesOn()
 	{
 		Serve(Outcome("{\"name\": \"StartFreeSpins\", \"options\": 2}") + "," + Outcome("", Win) + "," + Outcome("", Win) + "," + Outcome());
