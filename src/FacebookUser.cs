@@ -68,8 +68,7 @@ public class FacebookUser {
     public bool imgIsLoaded = false;
     
     /// <summary>
-    /// Handlers add up with each call. The cached path marks the image loaded but does not invoke
-    /// onImageLoaded.
+    /// Handlers add up with each call. Both the cached path and the download invoke onImageLoaded.
     /// </summary>
     public void LoadImage(System.Action onLoaded = null){
 		
@@ -80,6 +79,8 @@ public class FacebookUser {
 			
 			fb_image = CacheManager.LoadTexture(fb_id + ".jpg");
 			imgIsLoaded = true;
+			
+			if( onImageLoaded != null ) onImageLoaded();
 			
 			if( fb_id == FB.UserId )
 				 EventAggregator.CallEvent(ESlotEvent.SlotEventFBLoggedIn);

@@ -139,6 +139,10 @@ public class SocialTests : GameTest
 		Assert.Equal(new[] { "Clara Friend", "Anna Friend", "Boris Friend", "Local Tester" }, rows.Select(r => r.labelName.text));
 		Assert.EndsWith("Level 12", rows[0].labelLevel.text);
 		Assert.All(rows, r => Assert.NotNull(r.textureItem.mainTexture));
+		// A picture already cached still calls back the one waiting for it.
+		bool loaded = false;
+		new FacebookUser("100002").LoadImage(() => loaded = true);
+		Assert.True(loaded);
 
 		Click(window.transform.Find("LeaderBoardTabButton").gameObject);
 		Assert.False(window.FriendsTab.gameObject.activeSelf);
