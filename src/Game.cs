@@ -247,8 +247,8 @@ public class Game : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Reports progress from 0 to 1 straight from the async operation. If LoadLevelAsync throws,
-    /// async stays null and the loop below throws in turn.
+    /// Reports progress from 0 to 1 straight from the async operation. If LoadLevelAsync fails,
+    /// the cover is lifted and the current scene stays.
     /// </summary>
     private IEnumerator LoadSceneAsync(string sceneName)
     {
@@ -260,7 +260,8 @@ public class Game : MonoBehaviour {
 		try{
 			async = Application.LoadLevelAsync(sceneName);
 		}catch(Exception e){ if(debug) Debug.LogWarning(e.Message); }
-	    while (!async.isDone)
+		if(async == null) Transition.Set(false);
+	    while (async != null && !async.isDone)
         {
 			if(loadLevelProgressAction != null) loadLevelProgressAction(async.progress);
             yield return null;
@@ -374,15 +375,17 @@ public class Game : MonoBehaviour {
 			async = Application.LoadLevelAsync(sceneName);
 		}catch(Exception e){ if(debug) Debug.LogWarning(e.Message); }
 		
-		
-		while(!async.isDone) {
+		// A scene that fails to load leaves the current one, with its cover lifted.
+		if(async == null) Transition.Set(false);
+		while(async != null && !async.isDone) {
 			if(loadLevelProgressAction != null) loadLevelProgressAction(0.5f + async.progress * 0.5f);
 			yield return null;
 		}
 		
-		// Unload(false) frees the bundle data but keeps the objects of the scene that just loaded.
+		// Unload(false) frees the bundle data but keeps the objects of the scene that just loaded; a
+		// failed download has no bundle.
 		if(www != null) { 
-			www.assetBundle.Unload(false);
+			if(www.error == null) www.assetBundle.Unload(false);
 			www.Dispose();
 			www = null;
 		}

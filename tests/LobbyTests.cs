@@ -146,6 +146,9 @@ public class LobbyTests : GameTest
 		Assert.Equal("lobby", Application.loadedLevelName);
 
 		Open(1, "red_slot");
+		// Game 1 has no bundle file: the download fails, the scene loads by name and the load ends cleanly.
+		Assert.Contains(EngineHost.Log, l => l.Contains("LoadScene ERROR"));
+		Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Exception"));
 		BackToLobby();
 		Download(2);
 		EngineHost.Log.Clear();
