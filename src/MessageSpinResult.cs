@@ -4,8 +4,8 @@ using System.Linq;
 //MessageSpinResult
 public class MessageSpinResult : EventMessage
 {
-	public Dictionary<int, List<SymbolInfo>> winResult;
-	private int[][] winResultInt;
+	public Dictionary<int, List<SymbolInfo>> winResult = new Dictionary<int, List<SymbolInfo>>();
+	private int[][] winResultInt = new int[0][];
     public int[] lines = new int[0];
 	public float total_win;
 	
@@ -52,8 +52,7 @@ public class MessageSpinResult : EventMessage
         sub_money1 = jsonData.ToFloat("sub_money1");
 		big_win = jsonData.ToBoolean ("big_win");
         mega_win = jsonData.ToBoolean("mega_win");
-		// This runs even when "reels" was absent, and then winResult is null and the foreach
-		// throws.
+		// This runs even when "reels" was absent; then the reels stop where they are.
 		BuildReelsStopScenario();
 	}
 
@@ -182,11 +181,10 @@ public class MessageSpinResult : EventMessage
 
 	private void BuildReelsStopScenario()
 	{
-		// Every reel in the result gets a fresh stop scenario, which replaces the one the reel had
-		// before.
-		foreach(KeyValuePair<int, List<SymbolInfo>> pair in winResult)
+		// Every reel gets a fresh stop scenario, which replaces the one the reel had before, also
+		// when the result holds no symbols for it.
+		for(int reel_id_start = 0; reel_id_start < SlotGame.current.reels.Length; reel_id_start++)
 		{
-			int reel_id_start = pair.Key;
 			ReelStopScenario reelStopScenario = new ReelStopScenario(reel_id_start);
 
             reelStopScenarios.Add(reel_id_start, reelStopScenario);
@@ -203,19 +201,18 @@ public class MessageSpinResult : EventMessage
             List<int> win_symbols = new List<int>();
 			// Symbols are counted across reels from left to right. When a symbol reaches
 			// symbols_count, for example 2 of 3 on reels 0 and 1, the later reels get
-			// anticipation. This loop indexes winResultInt by anticipationReels.Length.
-			for(int i=0; i < anticipationReels.Length; i++)
+			// anticipation. Reels missing from the result count no symbols.
+			for(int i=0; i < anticipationReels.Length && i < winResultInt.Length; i++)
 			{  
 				win_symbols.AddRange(winResultInt[i].Where(symb=>symbols_ids.Contains(symb)));
 				int counter = win_symbols.GroupBy(x=>x).Where(x=>( x.Count()>=symbols_count )).Count();
 				if(counter>0)
 				{
-					// After this, win_symbols holds only the qualifying symbol ids, so the later
-					// reels add their matches to that reduced list.
-					win_symbols = win_symbols.GroupBy(x=>x).
+					// Only the qualifying symbol ids are marked; win_symbols keeps every count for
+					// the later reels.
+					BuildAnticipation(i, win_symbols.GroupBy(x=>x).
 						Where(x=>( x.Count()>=symbols_count ))
-						.Select(x=>x.Key).ToList();
-					BuildAnticipation(i, win_symbols);
+						.Select(x=>x.Key).ToList());
 				}
 			}
 

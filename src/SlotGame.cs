@@ -552,6 +552,12 @@ public class SlotGame : MonoBehaviour
             // Started by name so StopClick can cancel it with StopCoroutine by the same name.
             StartCoroutine("WaitAndStopReels");
       }
+        else
+        {
+            // A failed spin has no result: the reels stop where they are, nothing staked or won.
+            currentSpinResult = new MessageSpinResult(new JSON());
+            StartCoroutine("WaitAndStopReels");
+        }
     }
 
     IEnumerator WaitAndStopReels()

@@ -107,6 +107,23 @@ public class SlotTests : GameTest
 	}
 
 	[Fact]
+	public void ASpinWithoutReelsOrAFailedSpinStopsTheReelsWhereTheyAre()
+	{
+		SlotScene s = Open(Outcomes("{}"));
+		SlotScene.Tap(s.spin);
+		EngineHost.RunFor(0.5f);
+		Assert.True(EngineHost.RunUntil(() => s.Idle));
+		Assert.Equal("$ 9990", s.moneyLabel.text);
+
+		// The server out of reach: nothing is staked and the reels stop all the same.
+		GameServer.current.domain = "http://127.0.0.1:1";
+		SlotScene.Tap(s.spin);
+		EngineHost.RunFor(0.5f);
+		Assert.True(EngineHost.RunUntil(() => s.Idle));
+		Assert.Equal("$ 9990", s.moneyLabel.text);
+	}
+
+	[Fact]
 	public void TooLittleMoneyOpensThePaymentsWindowInsteadOfSpinning()
 	{
 		SlotScene s = Open(Outcomes(NoWin), ("settings.json", "{\"start_money1\": 5}"));
@@ -164,6 +181,13 @@ public class SlotTests : GameTest
 		Assert.True(Time.time - start > 1.5f);
 		Assert.False(s.Active(0, 0) || s.Active(1, 1));
 		AssertShown(s, Reels(scatters), 0, 1, 2, 3, 4);
+
+		// Lit again before its light ends, a symbol keeps one copy of its active prefab.
+		UISymbol symbol = s.At(0, 0);
+		symbol.symbol.ActivePrefab = EngineHost.NewPrefab("Glow");
+		symbol.SetActive(5f, Color.white);
+		symbol.SetActive(5f, Color.white);
+		Assert.Single(symbol.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("Glow"));
 	}
 
 	[Fact]
@@ -185,14 +209,26 @@ public class SlotTests : GameTest
 	[Fact]
 	public void ShiftReelMovesTheReelDownOrUpByTheSentSymbols()
 	{
-		SlotScene s = Open(Outcomes(With(NoWin, "'commands': [{'name': 'ShiftReel', 'options': {'id': 1, 'symbols_id': [7, 8], 'direction': 1}},"
-			+ "{'name': 'ShiftReel', 'options': {'id': 3, 'symbols_id': [7], 'direction': -1}}]")));
+		Boot(Outcomes(With(NoWin, "'commands': [{'name': 'ShiftReel', 'options': {'id': 1, 'symbols_id': [7, 8], 'direction': 1}},"
+			+ "{'name': 'ShiftReel', 'options': {'id': 3, 'symbols_id': [7], 'direction': -1}},"
+			+ "{'name': 'ShiftReel', 'options': {'id': 2, 'symbols_id': [8], 'direction': -1}}]")));
+		SlotScene s = SlotScene.Register("red_slot", 1);
+		// Reel 2 turns upwards: its rows -1 to 2 lie from the bottom up, a symbol passing 660 jumps to -220.
+		s.onBuild = scene =>
+		{
+			scene.reels[2].delta = new Vector2(0, -220);
+			scene.reels[2].start_pos = new Vector3(0, -220, 0);
+			scene.reels[2].finish_pos = new Vector3(0, 660, 0);
+		};
+		Assert.True(s.Open());
 		SlotScene.Tap(s.spin);
 		EngineHost.RunFor(0.5f);
 		Assert.True(EngineHost.RunUntil(() => s.Idle));
 		// Down: the sent symbols come in at the top; up (-1): at the bottom.
 		Assert.Equal(new[] { 7, 8, 5 }, s.Shown(1));
 		Assert.Equal(new[] { 1, 5, 7 }, s.Shown(3));
-		AssertShown(s, Reels(NoWin), 0, 2, 4);
+		AssertShown(s, Reels(NoWin), 0, 4);
+		EngineHost.RunFor(2f);
+		Assert.Equal(3, s.Shown(2).Length);
 	}
 }
