@@ -11,9 +11,8 @@ public class InAppInfo
 	{
 		name = json.ToString("packet");
 		count = json.ToInt("coins");
-		// float.Parse uses the device culture, so a "4.99" price string depends on the decimal
-		// separator in that culture.
-		cost = float.Parse(json.ToString("price"));
+		// The price list writes "4.99" whatever the device culture.
+		cost = float.Parse(json.ToString("price"), System.Globalization.CultureInfo.InvariantCulture);
 		count_total = json.ToInt("coins_total");
 	}
 

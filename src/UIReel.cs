@@ -335,14 +335,12 @@ public class UIReel : MonoBehaviour
 			{
 				symbols[i].transform.localPosition += last_delta;
 				
-				// Wrapping back is handled only for reels with positive delta.
-				if(delta.y > 0)
+				// Wrapping back mirrors the forward wrap, for either direction of delta.
+				if(( delta.y > 0 && symbols[i].transform.localPosition.y > start_pos.y)
+					|| (delta.y < 0 && symbols[i].transform.localPosition.y < start_pos.y))
 				{
-					if(symbols[i].transform.localPosition.y > start_pos.y)
-					{
-						symbols[i].transform.localPosition -= (start_pos - finish_pos);
-						SetNextSymbolShift(i, symbols[i]);
-					}
+					symbols[i].transform.localPosition -= (start_pos - finish_pos);
+					SetNextSymbolShift(i, symbols[i]);
 				}
 			}
 		}

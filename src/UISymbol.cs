@@ -130,8 +130,8 @@ public class UISymbol : MonoBehaviour
 			animator.Rebind();
 		}
 
-		// Switching to a state with no prefab removes the previous prefab instance.
-		if (obj == null && objectState != null)
+		// Any new state removes the previous prefab instance.
+		if (objectState != null)
 			DestroyImmediate(objectState);
 
 		if (obj != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +86,21 @@ public class ShopTests : GameTest
 		Label(window.items[1], 1).text = "";
 		EventAggregator.CallEvent(ESlotEvent.SlotEventNeedRefreshPrice);
 		Assert.True(EngineHost.RunUntil(() => Label(window.items[1], 1).text == "$4.99", 5f));
+
+		// A device whose culture writes a decimal comma reads the list's "4.99" as the same price.
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			EventAggregator.CallEvent(ESlotEvent.SlotEventNeedRefreshPrice);
+			Assert.True(EngineHost.RunUntil(() => Label(window.items[1], 1).text == "$4,99", 5f));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
