@@ -53,7 +53,7 @@ public class SnowDiggerController : MonoBehaviour
         started = false;
         // The frame animation is removed before the sprite name is reset; otherwise the animation
         // would overwrite the idle frame.
-        Destroy(diggerSprite.GetComponent<UISpriteAnimation>());
+        DestroyImmediate(diggerSprite.GetComponent<UISpriteAnimation>());
 
         diggerSprite.spriteName = "mg_dwarf_01";
 

@@ -98,12 +98,13 @@ public class SpriteButtonControl : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Lock and unlock change only the look and collider; the saved buttonState and pressed flag
-	/// stay as they were.
+	/// Lock and unlock change only the look and collider, and the lock clears the pressed flag; the
+	/// saved buttonState stays as it was.
 	/// </summary>
 	public void LockButton(EventMessage mes)
 	{
 		SetDisabled();
+		isPressed = false;
 	}
 	
 	public void UnlockButton(EventMessage mes)

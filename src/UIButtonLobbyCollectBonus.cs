@@ -7,6 +7,8 @@ public class UIButtonLobbyCollectBonus : SpriteButtonControl
 {
     private void Awake()
     {
+        // This Awake hides the base one, so the start state is applied here.
+        SetButtonState(startState);
         EventAggregator.AddListener(ESlotEvent.SlotEventBonusTimerStarted, OnBonusTimerStarded);
         EventAggregator.AddListener(ESlotEvent.SlotEventBonusTimerFinished, OnBonusTimerFinished);
 

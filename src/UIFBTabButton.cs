@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Tab in a group: clicking a normal tab resets every tab under tabsGroup to normal, then marks
-/// this one pressed.
+/// Tab in a group: clicking a normal tab resets every tab under tabsGroup that is not disabled to
+/// normal, then marks this one pressed.
 /// </summary>
 public class UIFBTabButton : MonoBehaviour
 {
@@ -37,7 +37,8 @@ public class UIFBTabButton : MonoBehaviour
 
             for (int i = 0; i < allButtons.Length; i++)
             {
-                allButtons[i].SetState(EButtonState.normal);
+                if (allButtons[i].buttonState != EButtonState.disabled)
+                    allButtons[i].SetState(EButtonState.normal);
             }
 
             SetState(EButtonState.pressed);
@@ -52,6 +53,7 @@ public class UIFBTabButton : MonoBehaviour
 
     void SetState(EButtonState state)
     {
+        buttonState = state;
         // Each state only changes the sprite's colour and depth.
         switch (state)
         {

@@ -149,7 +149,7 @@ public class UILobbyGameItem : MonoBehaviour
 		
 		if (www.error == null)
 		{
-			Texture2D textr = new Texture2D(www.texture.width, www.texture.height, TextureFormat.ARGB32, false);
+			Texture2D textr = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 			textr.LoadImage(www.bytes);
 			textr.Apply();
 			Sprite spr = Sprite.Create(textr, new Rect (0, 0, textr.width, textr.height), Vector2.one * 0.5f, 1);
