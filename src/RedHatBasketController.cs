@@ -52,7 +52,7 @@ public class RedHatBasketController : MonoBehaviour
         l.fontSize = h;
         l.color = win? Color.green : Color.white;
         // Height starts at 1 and tweens to the font size, so the label unrolls vertically.
-        l.SetDimensions((int)400, 1);
+        l.SetDimensions(400, 1);
         l.effectStyle = UILabel.Effect.Shadow;
         l.alpha = 1;
 

@@ -55,7 +55,7 @@ public class SnowBonusGameController : UIDialogBase
 
         // The smallest count times 4 gives the dig time numerator. With counts {1,2,3,4},
         // speed_coeff is 4, so the diggers take 4, 2, 1.33 and 1 seconds.
-        speed_coeff = (float)speed * 4;
+        speed_coeff = speed * 4;
     }
 
     private void OnDestroy()

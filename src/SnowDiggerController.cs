@@ -27,7 +27,7 @@ public class SnowDiggerController : MonoBehaviour
         {
             // The hole width follows the digger's x position plus 178, so the hole keeps up with
             // the digger.
-            holeSprite.SetDimensions((int)diggerSprite.transform.localPosition.x + 178, (int)158);
+            holeSprite.SetDimensions((int)diggerSprite.transform.localPosition.x + 178, 158);
         }
     }
 
@@ -66,7 +66,7 @@ public class SnowDiggerController : MonoBehaviour
             Vector3.one).method = UITweener.Method.BounceIn;
 
         UILabel lab = NGUITools.AddChild<UILabel>(crystalSprite.gameObject);
-        lab.SetDimensions((int)300, (int)90);
+        lab.SetDimensions(300, 90);
         lab.trueTypeFont = SnowBonusGameController.current.winLabelsFont;
         lab.fontSize = 90;
         lab.depth = 3;

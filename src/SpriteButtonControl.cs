@@ -79,7 +79,7 @@ public class SpriteButtonControl : MonoBehaviour {
 	{
 		((SpriteRenderer)renderer).sprite  = normalSprite;
 		((SpriteRenderer)renderer).color = normalColor;
-		((BoxCollider)collider).enabled = true;
+		collider.enabled = true;
 	}
 
 
@@ -87,14 +87,14 @@ public class SpriteButtonControl : MonoBehaviour {
 	{
 		((SpriteRenderer)renderer).sprite = pressedSprite == null ? normalSprite : pressedSprite;
 		((SpriteRenderer)renderer).color = pressedColor;
-		((BoxCollider)collider).enabled = true;
+		collider.enabled = true;
     }
 
     private void SetDisabled()
     {
 		((SpriteRenderer)renderer).sprite = disableSprite == null ? normalSprite : disableSprite;
 		((SpriteRenderer)renderer).color = disableColor;
-        ((BoxCollider)collider).enabled = false;
+        collider.enabled = false;
     }
 
 	/// <summary>

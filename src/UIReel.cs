@@ -399,7 +399,7 @@ public class UIReel : MonoBehaviour
 
 		if(data.combination.win_symbols.GetUpperBound(0) >= id)
 		{
-			int[] positions = (int[])data.combination.win_symbols.GetValue(id);
+			int[] positions = data.combination.win_symbols[id];
 			
 			for(int i = 0; i < positions.Length; ++i)
 			{
@@ -419,7 +419,7 @@ public class UIReel : MonoBehaviour
 		
 		if(data.win_symbols.GetUpperBound(0) >= id)
 		{
-			int[] positions = (int[])data.win_symbols.GetValue(id);
+			int[] positions = data.win_symbols[id];
 			
 			for(int i = 0; i < positions.Length; ++i)
 			{
