@@ -62,8 +62,7 @@ public class SeldatraInterstitial : UIDialogBase {
 	}
 
 	private string GetOS() {
-		string os = "Android";
-		return os;
+		return "Android";
 	}
 
 	IEnumerator LoadImage() {

@@ -139,7 +139,6 @@ public class UILobbyGameItem : MonoBehaviour
 			m_sprite.sprite = spr;
 
 			imageIsloaded = true;
-			textr = null;
 			yield break;
 		}
 

@@ -38,8 +38,7 @@ public class WheelPrize
 	public string GetWheelText()
 	{
 		// The newline splits the count and the type name into two lines on the wheel segment.
-		string result = count.ToString() + "\n&" + prizeType.ToString();
-		return result;
+		return count.ToString() + "\n&" + prizeType.ToString();
 	}
 
 	public string GetWinCount()
