@@ -19,9 +19,9 @@ public class EventAggregator : MonoBehaviour {
 
 	void Awake()
 	{
-		// Keys 0 to 69 are added up front; an event value outside that range throws in the
-		// indexer.
-		for(int i = 0; i < 70; i++)
+		// Keys below ESlotEvent.count are added up front; an event value outside that range throws
+		// in the indexer.
+		for(int i = 0; i < (int)ESlotEvent.count; i++)
 		{
 			listeners.Add((ESlotEvent)i,null);
 		}
