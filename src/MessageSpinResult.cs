@@ -111,7 +111,7 @@ public class MessageSpinResult : EventMessage
 		JSON[] commandsJSON = json.ToArray<JSON>("commands");
 
 		MessageStartBonusGame bonusGame = null;
-		MessageGameAvailable gameBgAvailable = null;
+		MessageGameAvailable gameAvailable = null;
 
 		for (int i=0; i<commandsJSON.Length; i++)
 		{
@@ -131,10 +131,10 @@ public class MessageSpinResult : EventMessage
 				commands.Add(CreateCommand(ESlotEvent.SlotEventStartFreeSpins, new MessageStartFreeSpins(commandsJSON[i])));
 				break;
 			case "ShowPromotionWindow":
-				MessageShowPromotion mcs = new MessageShowPromotion(commandsJSON[i]);
+				MessageShowPromotion promotion = new MessageShowPromotion(commandsJSON[i]);
 				// The promotion shows almost at once and the pause that follows holds the queue.
-				mcs.playingTime = 0.01f;
-				commands.Add(CreateCommand(ESlotEvent.SlotEventShowPromotion, mcs));
+				promotion.playingTime = 0.01f;
+				commands.Add(CreateCommand(ESlotEvent.SlotEventShowPromotion, promotion));
 				commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
 				break;
 			case "ShowFreeSpinsWin":
@@ -146,8 +146,8 @@ public class MessageSpinResult : EventMessage
 				commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
 				break;
 			case "NewGameAvailable":
-				gameBgAvailable = new MessageGameAvailable(commandsJSON[i]);
-				commands.Add(CreateCommand(ESlotEvent.SlotEventShowGameAvailableWin, gameBgAvailable ));
+				gameAvailable = new MessageGameAvailable(commandsJSON[i]);
+				commands.Add(CreateCommand(ESlotEvent.SlotEventShowGameAvailableWin, gameAvailable ));
 				commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
 				break;
 			case "ShowRateUs":
@@ -155,21 +155,21 @@ public class MessageSpinResult : EventMessage
 				commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
 				break;
 			case "LockReel":
-				var aMessage = new MessageLockReels(commandsJSON[i]);
+				var lockMessage = new MessageLockReels(commandsJSON[i]);
 				// The lock is raised right away so the reels lock before the queue plays, and it
 				// is queued again for playback.
-				EventAggregator.CallEvent(ESlotEvent.SlotEventLockReels, aMessage);
-				commands.Add(CreateCommand(ESlotEvent.SlotEventLockReels , aMessage));
+				EventAggregator.CallEvent(ESlotEvent.SlotEventLockReels, lockMessage);
+				commands.Add(CreateCommand(ESlotEvent.SlotEventLockReels , lockMessage));
 				break;
 			case "ShiftReel":
-				MessageShiftReel aMessageShift = new MessageShiftReel(commandsJSON[i]);
-				shiftCommands.Add(CreateCommand(ESlotEvent.SlotEventShiftReel, aMessageShift));
+				MessageShiftReel shiftMessage = new MessageShiftReel(commandsJSON[i]);
+				shiftCommands.Add(CreateCommand(ESlotEvent.SlotEventShiftReel, shiftMessage));
 				break;
 			}
 		}
 
 		// When a bonus game starts in the same result, the new game cannot be played at once.
-		if (gameBgAvailable != null && bonusGame != null) gameBgAvailable.canPlayNow = false;
+		if (gameAvailable != null && bonusGame != null) gameAvailable.canPlayNow = false;
 	}
 
 	private EventInQueue CreateCommand(ESlotEvent eventType, EventMessage mes)
@@ -183,13 +183,13 @@ public class MessageSpinResult : EventMessage
 	{
 		// Every reel gets a fresh stop scenario, which replaces the one the reel had before, also
 		// when the result holds no symbols for it.
-		for(int reel_id_start = 0; reel_id_start < SlotGame.current.reels.Length; reel_id_start++)
+		for(int reel_id = 0; reel_id < SlotGame.current.reels.Length; reel_id++)
 		{
-			ReelStopScenario reelStopScenario = new ReelStopScenario(reel_id_start);
+			ReelStopScenario reelStopScenario = new ReelStopScenario(reel_id);
 
-            reelStopScenarios.Add(reel_id_start, reelStopScenario);
+            reelStopScenarios.Add(reel_id, reelStopScenario);
             
-			SlotGame.current.reels[reel_id_start].stopScenario = reelStopScenario;
+			SlotGame.current.reels[reel_id].stopScenario = reelStopScenario;
 		}
 
 		/*	ANTICIPATION	*/
