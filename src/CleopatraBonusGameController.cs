@@ -32,20 +32,20 @@ public class CleopatraBonusGameController : UIDialogBase
         // are winLabels, runners and chests, or the indexing will throw.
         free_spins_count = json.ToArray<int>("array");
         
-        int s = free_spins_count[0]; 
+        int smallest = free_spins_count[0]; 
         foreach (UILabel l in winLabels)
         {
-            int i = free_spins_count[winLabels.IndexOf(l)];
+            int count = free_spins_count[winLabels.IndexOf(l)];
 
-            l.text = i.ToString();
+            l.text = count.ToString();
             l.SetDimensions(160, 1);
 			
-			if(s > i) s = i;
+			if(smallest > count) smallest = count;
         }
-		// s is the smallest value, and the travel time below is speed_coeff / value. With values
-		// 1..5, s is 1, so the coefficient is 4 and the times run from 4 s down to 0.8 s; the lane
-		// with the largest value finishes first.
-		speed_coeff = s * 4;
+		// The travel time below is speed_coeff / value. With values 1..5, smallest is 1, so the
+		// coefficient is 4 and the times run from 4 s down to 0.8 s; the lane with the largest
+		// value finishes first.
+		speed_coeff = smallest * 4;
     }
 
     private void Awake()

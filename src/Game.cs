@@ -150,10 +150,10 @@ public class Game : MonoBehaviour {
 				return;
 			
 			// If any dialog is open, back closes only the first one found and goes no further.
-			UIDialogBase[] ds = FindObjectsOfType<UIDialogBase>();
+			UIDialogBase[] dialogs = FindObjectsOfType<UIDialogBase>();
 			
-			if(ds.Length > 0) {
-				ds[0].OnBackClick();
+			if(dialogs.Length > 0) {
+				dialogs[0].OnBackClick();
 				return;
 			}
             if (Application.loadedLevelName == "lobby")

@@ -12,7 +12,7 @@ public class UIFlareController : MonoBehaviour
 	EWheelFlareState currentState;
 
 	// to pulse effect
-	private int current_start_mode;
+	private int current_flare;
 
 	void Start () 
 	{
@@ -61,20 +61,20 @@ public class UIFlareController : MonoBehaviour
 
 	void SetStartMode()
 	{
-		flares[current_start_mode].color = new Color(1f, 1f, 1f, 1f);
-		TweenAlphaSprite tween = TweenAlphaSprite.Begin(flares[current_start_mode].gameObject, 0.5f, 0f);
+		flares[current_flare].color = new Color(1f, 1f, 1f, 1f);
+		TweenAlphaSprite tween = TweenAlphaSprite.Begin(flares[current_flare].gameObject, 0.5f, 0f);
 		tween.method = UITweener.Method.EaseOut;
 
-		current_start_mode++;
-		if (current_start_mode >= flares.Length)
-			current_start_mode = 0;
+		current_flare++;
+		if (current_flare >= flares.Length)
+			current_flare = 0;
 	}
 
 	void SetSpinMode()
 	{
-		int first = current_start_mode;
+		int first = current_flare;
 		// Second flare sits 10 slots ahead, wrapped: with 24 flares and index 18, second is 4.
-		int second = (current_start_mode + 10 >= flares.Length)? (current_start_mode + 10 - flares.Length): current_start_mode + 10;
+		int second = (current_flare + 10 >= flares.Length)? (current_flare + 10 - flares.Length): current_flare + 10;
 
 		TweenAlphaSprite tween1 = TweenAlphaSprite.Begin(flares[first].gameObject, 0.5f, 0f);
 		tween1.from = 1f;
@@ -85,9 +85,9 @@ public class UIFlareController : MonoBehaviour
 		tween2.method = UITweener.Method.EaseOut;
 
 		// Spin walks the index backward, so the chase turns the other way from start mode.
-		current_start_mode--;
-		if (current_start_mode < 0)
-			current_start_mode = flares.Length - 1;
+		current_flare--;
+		if (current_flare < 0)
+			current_flare = flares.Length - 1;
 	}
 
 	void SetWinMode()

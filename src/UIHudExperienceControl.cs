@@ -14,8 +14,8 @@ public class UIHudExperienceControl : MonoBehaviour
 
         // Current experience is divided by the width of the level; if next and previous are equal
         // the division gives infinity or NaN.
-        float dltlvl = Player.current.experience_next - Player.current.experience_prev;
-        SetExp(Player.current.experience_current / dltlvl);
+        float levelRange = Player.current.experience_next - Player.current.experience_prev;
+        SetExp(Player.current.experience_current / levelRange);
     }
 
     void OnDestroy()
@@ -25,9 +25,9 @@ public class UIHudExperienceControl : MonoBehaviour
 
     void SetProgress(float oldExp, float newExp)
     {
-        float dltlvl = Player.current.experience_next - Player.current.experience_prev;
-        float oldExpPosition = oldExp / dltlvl;
-        float newExpPosition = newExp / dltlvl;
+        float levelRange = Player.current.experience_next - Player.current.experience_prev;
+        float oldExpPosition = oldExp / levelRange;
+        float newExpPosition = newExp / levelRange;
 
         // Animates the fill from the old to the new share over timeProgress seconds.
         TweenValue.Begin(gameObject, timeProgress, oldExpPosition, newExpPosition, SetExp);

@@ -225,8 +225,8 @@ public class UILobbyGameItem : MonoBehaviour
 		removeWindowInstance.transform.localScale = Vector3.one;
 		removeWindowInstance.transform.localPosition = Vector3.zero;
 
-		UIRemoveGameDialog ric = removeWindowInstance.GetComponent<UIRemoveGameDialog>();
-		ric.Init(gameInfo);
+		UIRemoveGameDialog removeDialog = removeWindowInstance.GetComponent<UIRemoveGameDialog>();
+		removeDialog.Init(gameInfo);
 	}
 
 	// Диалоговое окно для скачивания игры

@@ -40,7 +40,7 @@ public class UIPaymentsWindowController :UIDialogBase
 		
 		inapps = new Dictionary<Transform, InAppInfo>();
 		int count = 0;
-		foreach (InAppInfo i in prices)
+		foreach (InAppInfo inApp in prices)
 		{
 			// Packs beyond the number of slots are not shown; slots beyond the number of packs
 			// keep their old labels.
@@ -48,8 +48,8 @@ public class UIPaymentsWindowController :UIDialogBase
 				break;
 
 			Transform t = items[count++];
-			inapps.Add(t, i);
-			i.FillPrice(t);
+			inapps.Add(t, inApp);
+			inApp.FillPrice(t);
 		}
 	}
 
